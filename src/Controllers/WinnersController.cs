@@ -1,0 +1,57 @@
+using LANRENEX.Services;
+using System;
+using System.Linq;
+using System.Web;
+using System.Web.Mvc;
+
+namespace LANRENEX.Controllers
+{
+    public class WinnersController : BaseController
+    {
+
+        private RecipeService _service { get; set; }
+
+        private int pageSize = 11;
+
+        public WinnersController()
+            : base()
+        {
+            this._service = new RecipeService();
+        }
+        [OutputCache(Duration = 5, VaryByParam = "page")]
+        public ActionResult Index(int? page)
+        {
+            if (null == page || page < 1) page = 1;
+
+            var recipes = _service.GetWinners().OrderByDescending(x => x.CreatedDate).ToList();
+            int totalHits = (int)Math.Ceiling((double)recipes.Count / (double)this.pageSize);
+
+            if (page > totalHits) page = totalHits;
+
+            // get the page items
+            recipes = recipes
+                .Skip((int)(((int)page - 1) * this.pageSize))
+                .Take(this.pageSize).ToList();
+
+            ViewBag.TotalPages = totalHits;
+            ViewBag.Page = page;
+            ViewBag.BodyClass = "winners";
+            return View(recipes);
+        }
+
+        [OutputCache(Duration = 5, VaryByParam = "id")]
+        public ActionResult View(int id)
+        {
+            var recipe = _service.Get(id,true);
+            if (recipe.IsActive)
+            {
+                ViewBag.BodyClass = "winners";
+                return View(recipe);
+            }
+            else
+            {
+                return View("Index");
+            }
+        }
+    }
+}

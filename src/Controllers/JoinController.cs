@@ -118,7 +118,7 @@ namespace LANRENEX.Controllers
                 ChildName = model.ChildFirstName,
                 Province = model.Province,
                 IsRulesAgree = model.ConfirmRules,
-                IsOptIn = model.OptIn,
+                OptIn = model.OptIn,
                 IsRegistered = true
             };
 

@@ -156,7 +156,7 @@ namespace LANRENEX.Controllers
             if (user == null)
             {
                 string random = GenerateRandomString(_length);
-                user = new ApplicationUser { UserName = random, Email = model.Email, FirstName = model.FirstName, LastName = model.LastName, PhoneNumber = model.PhoneNumber, ChildName = model.ChildFirstName, Province = model.Province, IsRulesAgree = model.ConfirmRules, IsOptIn = model.OptIn, IsRegistered = false };
+                user = new ApplicationUser { UserName = random, Email = model.Email, FirstName = model.FirstName, LastName = model.LastName, PhoneNumber = model.PhoneNumber, ChildName = model.ChildFirstName, Province = model.Province, IsRulesAgree = model.ConfirmRules, OptIn = model.OptIn, IsRegistered = false };
                 string password = random;
                 var result = await UserManager.CreateAsync(user, password);
             }

@@ -18,10 +18,18 @@ namespace LANRENEX.Migrations
 			AutomaticMigrationDataLossAllowed = false;
         }
 
+        /// <summary>
+        /// Runs the seed on a database that was made from App_Data/schema.sql, not by migrating.
+        /// </summary>
+        internal void RunSeed(LANRENEX.Models.Database.ApplicationDbContext context)
+        {
+            Seed(context);
+        }
+
         protected override void Seed(LANRENEX.Models.Database.ApplicationDbContext context)
         {
 
-            string adminUser = "admin@company.example";
+            string adminUser = Constants.AdminUserName;
 
             var passwordHash = new PasswordHasher();
             //  This method will be called after migrating to the latest version.

@@ -50,7 +50,7 @@ namespace LANRENEX.Services
 
             _context.SaveChanges();
 
-            string path = HostingEnvironment.MapPath(string.Format("{0}/Games/{1}/", AssetHelper.AssetPath.TrimEnd('/'), result.Id));
+            string path = HostingEnvironment.MapPath(string.Format("{0}/games/{1}/", AssetHelper.AssetPath.TrimEnd('/'), result.Id));
             Directory.CreateDirectory(path);
 
             if (thumbnailfrench != null)
@@ -97,7 +97,7 @@ namespace LANRENEX.Services
         {
             var item = _context.Games.Find(model.Id);
 
-            string path = HostingEnvironment.MapPath(string.Format("{0}/Games/{1}/", AssetHelper.AssetPath.TrimEnd('/'), item.Id));
+            string path = HostingEnvironment.MapPath(string.Format("{0}/games/{1}/", AssetHelper.AssetPath.TrimEnd('/'), item.Id));
             Directory.CreateDirectory(path);
             if (thumbnailfrench != null)
             {

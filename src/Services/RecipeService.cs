@@ -72,7 +72,7 @@ namespace LANRENEX.Services
             }
            
 
-            string path = HostingEnvironment.MapPath(string.Format("{0}/Recipes/{1}/", AssetHelper.AssetPath.TrimEnd('/'), result.Id));
+            string path = HostingEnvironment.MapPath(string.Format("{0}/recipes/{1}/", AssetHelper.AssetPath.TrimEnd('/'), result.Id));
             Directory.CreateDirectory(path);
 
             if(image != null)

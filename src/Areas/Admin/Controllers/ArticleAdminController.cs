@@ -9,7 +9,7 @@ using System.Web.Mvc;
 
 namespace LANRENEX.Areas.Admin.Controllers
 {
-    [Authorize(Users = "admin@portal.example")]
+    [Authorize(Users = Constants.AdminUserName)]
     public class ArticleAdminController : Controller
     {
         private LANRENEX.Services.ArticleService _service { get; set; }

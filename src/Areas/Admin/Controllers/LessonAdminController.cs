@@ -9,7 +9,7 @@ using LANRENEX.Helpers;
 
 namespace LANRENEX.Areas.Admin.Controllers
 {
-    [Authorize(Users = "admin@portal.example")]
+    [Authorize(Users = Constants.AdminUserName)]
     public class LessonAdminController : Controller
     {
         private LANRENEX.Services.LessonService _service { get; set; }

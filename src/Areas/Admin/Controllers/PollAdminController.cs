@@ -7,7 +7,7 @@ using System.Web.Mvc;
 
 namespace LANRENEX.Areas.Admin.Controllers
 {
-    [Authorize(Users = "admin@portal.example")]
+    [Authorize(Users = Constants.AdminUserName)]
     public class PollAdminController : Controller
     {
         private LANRENEX.Services.PollService _service { get; set; }

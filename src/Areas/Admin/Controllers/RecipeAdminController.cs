@@ -11,7 +11,7 @@ using System.Web.Mvc;
 
 namespace LANRENEX.Areas.Admin.Controllers
 {
-    [Authorize(Users = "admin@portal.example")]
+    [Authorize(Users = Constants.AdminUserName)]
     public class RecipeAdminController : Controller
     {
         private LANRENEX.Services.RecipeService _service { get; set; }

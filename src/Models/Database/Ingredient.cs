@@ -1,0 +1,17 @@
+namespace LANRENEX.Models.Database
+{
+    public class Ingredient
+    {
+        public int Id { get; set; }
+
+        public int DisplayOrder { get; set; }
+
+        public string Content { get; set; }
+
+        public string ContentFrench { get; set; }
+
+        public int RecipeId { get; set; }
+
+        public virtual Recipe Recipe { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace LANRENEX.Models
+{
+    public class ForgotPasswordModel
+    {
+        [Required]
+        [EmailAddress]
+        public string Email { get; set; }
+    }
+}

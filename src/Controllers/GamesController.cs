@@ -17,12 +17,12 @@ namespace LANRENEX.Controllers
 
         /// <summary>
         /// Index output is cached for five seconds, so order or item changes can take that long to
-        /// show. Unlike lessons, inactive games are not filtered out here.
+        /// show. Like lessons, only active games are listed.
         /// </summary>
         [OutputCache(Duration = 5)]
         public ActionResult Index()
         {
-            var items = _service.GetAll().OrderBy(x => x.DisplayOrder).ToList();
+            var items = _service.GetAll().Where(x => x.IsActive).OrderBy(x => x.DisplayOrder).ToList();
 
             ViewBag.BodyClass = "games";
 

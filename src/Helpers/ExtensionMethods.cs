@@ -24,9 +24,8 @@ namespace LANRENEX.Helpers
 
         public static string LimitTo(this string text, int count)
         {
-            // A string exactly count long is still cut and gets "..." appended, so it grows by
-            // three characters.
-            if (string.IsNullOrWhiteSpace(text) || text.Length < count)
+            // Only a text longer than count is cut and gets "...".
+            if (string.IsNullOrWhiteSpace(text) || text.Length <= count)
             {
                 return text;
             }

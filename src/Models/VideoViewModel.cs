@@ -29,12 +29,9 @@ namespace LANRENEX.Models
 
         public string Thumbnail { get; set; }
 
-        /// <summary>
-        /// Id is not copied, so callers must set it before Update, which looks the record up by
-        /// model.Id.
-        /// </summary>
         public VideoViewModel(Video item)
         {
+            Id = item.Id;
             // Convert.ToInt64 throws on non-numeric text and returns 0 for null. A 0 then means no
             // feed lookup on create.
             PlatformId = System.Convert.ToInt64(item.PlatformId);

@@ -73,6 +73,8 @@ namespace LANRENEX.Services
                 _context.Articles.Remove(item);
                 _context.SaveChanges();
 
+                AssetHelper.Process(item);
+
                 AssetHelper.DeleteAssets(item);
 
                 return true;

@@ -71,6 +71,8 @@ namespace LANRENEX.Services
                 _context.Lessons.Remove(item);
                 _context.SaveChanges();
 
+                AssetHelper.Process(item);
+
                 AssetHelper.DeleteAssets(item);
 
                 return true;

@@ -95,6 +95,8 @@ namespace LANRENEX.Services
                 _context.Recipes.Remove(item);
                 _context.SaveChanges();
 
+                AssetHelper.Process(item);
+
                 AssetHelper.DeleteAssets(item);
 
                 return true;

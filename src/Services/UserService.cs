@@ -23,7 +23,7 @@ namespace LANRENEX.Services
 
         public ApplicationUser GetByEmail(string email)
         {
-            return _context.Users.Single(x => x.Email == email);
+            return _context.Users.SingleOrDefault(x => x.Email == email);
         }
 
         public ApplicationUser GetById(string id)

@@ -96,6 +96,7 @@ namespace LANRENEX.Services
 
                 // Assets are removed only after the row delete has been saved. If saving fails,
                 // the files stay.
+                AssetHelper.Process(item);
                 AssetHelper.DeleteAssets(item);
 
                 return true;

@@ -96,6 +96,26 @@ namespace LANRENEX.Tests
             return new FormUrlEncodedContent(fields);
         }
 
+        /// <summary>A multipart form; a value starting with "@" is sent as a small file of that name.</summary>
+        public static MultipartFormDataContent Multipart(params string[] pairs)
+        {
+            var content = new MultipartFormDataContent();
+            for (int i = 0; i < pairs.Length; i += 2)
+            {
+                if (pairs[i + 1].StartsWith("@"))
+                {
+                    content.Add(new ByteArrayContent(new byte[] { 0xFF, 0xD8, 0xFF, 0xE0, 1, 2, 3 }), pairs[i], pairs[i + 1].Substring(1));
+                }
+                else
+                {
+                    content.Add(new StringContent(pairs[i + 1]), pairs[i]);
+                }
+            }
+            return content;
+        }
+
+        public int Count(string sql, params object[] values) => Convert.ToInt32(Sql(sql, values));
+
         /// <summary>Runs SQL on the site's database with values as parameters @p0, @p1, ...; returns the first value.</summary>
         public object Sql(string sql, params object[] values)
         {

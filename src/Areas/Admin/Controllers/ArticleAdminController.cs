@@ -10,6 +10,7 @@ using System.Web.Mvc;
 namespace LANRENEX.Areas.Admin.Controllers
 {
     [Authorize(Users = Constants.AdminUserName)]
+    [ValidateInput(false)]
     public class ArticleAdminController : Controller
     {
         private LANRENEX.Services.ArticleService _service { get; set; }

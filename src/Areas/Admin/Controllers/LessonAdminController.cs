@@ -10,6 +10,7 @@ using LANRENEX.Helpers;
 namespace LANRENEX.Areas.Admin.Controllers
 {
     [Authorize(Users = Constants.AdminUserName)]
+    [ValidateInput(false)]
     public class LessonAdminController : Controller
     {
         private LANRENEX.Services.LessonService _service { get; set; }

@@ -12,6 +12,7 @@ using System.Web.Mvc;
 namespace LANRENEX.Areas.Admin.Controllers
 {
     [Authorize(Users = Constants.AdminUserName)]
+    [ValidateInput(false)]
     public class RecipeAdminController : Controller
     {
         private LANRENEX.Services.RecipeService _service { get; set; }

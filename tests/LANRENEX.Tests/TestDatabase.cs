@@ -1,10 +1,6 @@
 using System;
-using System.Configuration;
 using System.Data.SQLite;
 using System.IO;
-using System.Reflection;
-using System.Runtime.CompilerServices;
-using System.Web;
 
 namespace LANRENEX.Tests
 {
@@ -15,18 +11,6 @@ namespace LANRENEX.Tests
     public sealed class TestDatabase : IDisposable
     {
         private readonly string _folder = Path.Combine(Path.GetTempPath(), "lanrenex-db-" + Guid.NewGuid().ToString("N"));
-
-        /// <summary>
-        /// Mono's HttpRuntime (PointsService drops the layout's cached total through it) puts the
-        /// web configuration in place of App.config on first use; the tests keep App.config.
-        /// </summary>
-        static TestDatabase()
-        {
-            var field = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
-            var config = field.GetValue(null);
-            RuntimeHelpers.RunClassConstructor(typeof(HttpRuntime).TypeHandle);
-            field.SetValue(null, config);
-        }
 
         public TestDatabase()
         {

@@ -111,7 +111,7 @@ namespace Microsoft.AspNet.Identity
         }
     }
 
-    public class UserManager<TUser> : IDisposable where TUser : IdentityUser
+    public class UserManager<TUser> where TUser : IdentityUser
     {
         public UserManager(UserStore<TUser> store)
         {
@@ -209,10 +209,6 @@ namespace Microsoft.AspNet.Identity
                 return Convert.ToBase64String(sha.ComputeHash(Encoding.UTF8.GetBytes("ResetPassword:" + user.Id + ":" + user.SecurityStamp + ":" + user.PasswordHash)));
             }
         }
-
-        public void Dispose()
-        {
-        }
     }
 
     public static class UserManagerExtensions
@@ -255,7 +251,7 @@ namespace Microsoft.AspNet.Identity.Owin
     {
     }
 
-    public class SignInManager<TUser, TKey> : IDisposable where TUser : IdentityUser
+    public class SignInManager<TUser, TKey> where TUser : IdentityUser
     {
         public SignInManager(UserManager<TUser> userManager, IAuthenticationManager authenticationManager)
         {
@@ -291,10 +287,6 @@ namespace Microsoft.AspNet.Identity.Owin
             }
             await SignInAsync(user, isPersistent, false);
             return SignInStatus.Success;
-        }
-
-        public void Dispose()
-        {
         }
     }
 

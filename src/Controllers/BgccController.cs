@@ -7,10 +7,10 @@ namespace LANRENEX.Controllers
 	public class BgccController : BaseController
 	{
 		/// <summary>
-		/// Output is cached for five seconds, so every visitor in that window gets the same
-		/// rendered page.
+		/// Output is cached for five seconds per signed-in user and language, as the page shows
+		/// the visitor's name and points.
 		/// </summary>
-		[OutputCache(Duration = 5)]
+		[OutputCache(Duration = 5, VaryByCustom = "user")]
 		public ActionResult Index()
 		{
 			ViewBag.BodyClass = "bgcc";

@@ -64,19 +64,21 @@ namespace LANRENEX.Controllers
 
             #region <START>-Dealing with captcha
 
-            WebClient client = new WebClient();
-            client.Headers[HttpRequestHeader.ContentType] = "application/x-www-form-urlencoded";
-
-            var response = client.UploadString("https://www.google.com/recaptcha/api/siteverify",
-                "secret=YOUR_RECAPTCHA_SECRET&response=" + HttpUtility.UrlEncode(Request.Form["g-recaptcha-response"])
-                + "&remoteip=" + HttpUtility.UrlEncode(Request.ServerVariables["HTTP_X_FORWARDED_FOR"]));
-
-            var captchaResult = JsonConvert.DeserializeObject<CaptchaResponse>
-                    (response);
-
-            if (!captchaResult.success)
+            using (WebClient client = new WebClient())
             {
-                ModelState.AddModelError("", "Please confirm you are not a robot");
+                client.Headers[HttpRequestHeader.ContentType] = "application/x-www-form-urlencoded";
+
+                var response = client.UploadString("https://www.google.com/recaptcha/api/siteverify",
+                    "secret=YOUR_RECAPTCHA_SECRET&response=" + HttpUtility.UrlEncode(Request.Form["g-recaptcha-response"])
+                    + "&remoteip=" + HttpUtility.UrlEncode(Request.ServerVariables["HTTP_X_FORWARDED_FOR"]));
+
+                var captchaResult = JsonConvert.DeserializeObject<CaptchaResponse>
+                        (response);
+
+                if (!captchaResult.success)
+                {
+                    ModelState.AddModelError("", "Please confirm you are not a robot");
+                }
             }
 
             #endregion <END>-Dealing with captcha
@@ -185,7 +187,15 @@ namespace LANRENEX.Controllers
                     OptIn = model.OptIn,
                     IsRegistered = false
                 };
-                var result = await UserManager.CreateAsync(user, randomString);
+                var result = await UserManager.CreateAsync(user, GenerateRandomString(_length));
+                if (!result.Succeeded)
+                {
+                    foreach (var error in result.Errors)
+                    {
+                        ModelState.AddModelError("", error);
+                    }
+                    return View(model);
+                }
             }
 
             RecipeViewModel recipe = new RecipeViewModel();

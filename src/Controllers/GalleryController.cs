@@ -22,7 +22,7 @@ namespace LANRENEX.Controllers
         /// Output is cached for 5 seconds per page number, so a newly activated recipe can take
         /// that long to show.
         /// </summary>
-        [OutputCache(Duration = 5, VaryByParam = "page")]
+        [OutputCache(Duration = 5, VaryByCustom = "user", VaryByParam = "page")]
         public ActionResult Index(int? page)
         {
             if (!page.HasValue || page < 1)
@@ -52,7 +52,7 @@ namespace LANRENEX.Controllers
             return View(fakeData);
         }
 
-        [OutputCache(Duration = 5, VaryByParam = "id")]
+        [OutputCache(Duration = 5, VaryByCustom = "user", VaryByParam = "id")]
         public ActionResult View(int id)
         {
             var recipe = _service.Get(id, true);

@@ -19,7 +19,7 @@ namespace LANRENEX.Controllers
         /// Index output is cached for five seconds, so order or item changes can take that long to
         /// show. Like lessons, only active games are listed.
         /// </summary>
-        [OutputCache(Duration = 5)]
+        [OutputCache(Duration = 5, VaryByCustom = "user")]
         public ActionResult Index()
         {
             var items = _service.GetAll().Where(x => x.IsActive).OrderBy(x => x.DisplayOrder).ToList();

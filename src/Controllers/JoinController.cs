@@ -93,15 +93,16 @@ namespace LANRENEX.Controllers
             ViewBag.BodyClass = "join";
             model.Province = province;
 
-            WebClient client = new WebClient();
-
-            client.Headers[HttpRequestHeader.ContentType] = "application/x-www-form-urlencoded";
-            string captchaResponse = client.UploadString("https://www.google.com/recaptcha/api/siteverify", "secret=YOUR_RECAPTCHA_SECRET&response=" + Request.Form["g-recaptcha-response"] + "&remoteip=" + Request.ServerVariables["HTTP_X_FORWARDED_FOR"]);
-            CaptchaResponse captchaResult = Newtonsoft.Json.JsonConvert.DeserializeObject<CaptchaResponse>(captchaResponse);
-
-            if (!captchaResult.success)
+            using (WebClient client = new WebClient())
             {
-                ModelState.AddModelError("", "Please confirm you are not a robot");
+                client.Headers[HttpRequestHeader.ContentType] = "application/x-www-form-urlencoded";
+                string captchaResponse = client.UploadString("https://www.google.com/recaptcha/api/siteverify", "secret=YOUR_RECAPTCHA_SECRET&response=" + Request.Form["g-recaptcha-response"] + "&remoteip=" + Request.ServerVariables["HTTP_X_FORWARDED_FOR"]);
+                CaptchaResponse captchaResult = Newtonsoft.Json.JsonConvert.DeserializeObject<CaptchaResponse>(captchaResponse);
+
+                if (!captchaResult.success)
+                {
+                    ModelState.AddModelError("", "Please confirm you are not a robot");
+                }
             }
             if (!ModelState.IsValid)
             {

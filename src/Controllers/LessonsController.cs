@@ -15,7 +15,7 @@ namespace LANRENEX.Controllers
             _service = new LessonService();
         }
 
-        [OutputCache(Duration = 5)]
+        [OutputCache(Duration = 5, VaryByCustom = "user")]
         public ActionResult Index()
         {
             // Only active lessons are listed, ordered by DisplayOrder.
@@ -30,7 +30,7 @@ namespace LANRENEX.Controllers
         /// VaryByParam keeps a separate five-second cache entry per lesson id, so one lesson's page
         /// is never served for another.
         /// </summary>
-        [OutputCache(Duration = 5, VaryByParam = "id")]
+        [OutputCache(Duration = 5, VaryByCustom = "user", VaryByParam = "id")]
         public ActionResult View(int id)
         {
             Lesson lesson = _service.Get(id, true);

@@ -59,15 +59,17 @@ namespace LANRENEX.Controllers
         {
             ModelState.Clear();
 
-            var client = new System.Net.WebClient();
-            client.Headers[System.Net.HttpRequestHeader.ContentType] = "application/x-www-form-urlencoded";
-            string captchaResponse = client.UploadString("https://www.google.com/recaptcha/api/siteverify",
-                "secret=YOUR_RECAPTCHA_SECRET_KEY&response=" + Request.Form["g-recaptcha-response"] + "&remoteip=" + Request.ServerVariables["HTTP_X_FORWARDED_FOR"]);
-            CaptchaResponse captchaResult = JsonConvert.DeserializeObject<CaptchaResponse>(captchaResponse);  
-
-            if (!captchaResult.success)
+            using (var client = new System.Net.WebClient())
             {
-                ModelState.AddModelError("", "Please confirm you are not a robot");
+                client.Headers[System.Net.HttpRequestHeader.ContentType] = "application/x-www-form-urlencoded";
+                string captchaResponse = client.UploadString("https://www.google.com/recaptcha/api/siteverify",
+                    "secret=YOUR_RECAPTCHA_SECRET_KEY&response=" + Request.Form["g-recaptcha-response"] + "&remoteip=" + Request.ServerVariables["HTTP_X_FORWARDED_FOR"]);
+                CaptchaResponse captchaResult = JsonConvert.DeserializeObject<CaptchaResponse>(captchaResponse);  
+
+                if (!captchaResult.success)
+                {
+                    ModelState.AddModelError("", "Please confirm you are not a robot");
+                }
             }
 
             var user = UserManager.FindById(User.Identity.GetUserId());
@@ -157,8 +159,16 @@ namespace LANRENEX.Controllers
             {
                 string random = GenerateRandomString(_length);
                 user = new ApplicationUser { UserName = random, Email = model.Email, FirstName = model.FirstName, LastName = model.LastName, PhoneNumber = model.PhoneNumber, ChildName = model.ChildFirstName, Province = model.Province, IsRulesAgree = model.ConfirmRules, OptIn = model.OptIn, IsRegistered = false };
-                string password = random;
+                string password = GenerateRandomString(_length);
                 var result = await UserManager.CreateAsync(user, password);
+                if (!result.Succeeded)
+                {
+                    foreach (var error in result.Errors)
+                    {
+                        ModelState.AddModelError("", error);
+                    }
+                    return View(model);
+                }
             }
 
             RecipeViewModel recipe = new RecipeViewModel()

@@ -18,7 +18,7 @@ namespace LANRENEX.Controllers
         {
             this._service = new RecipeService();
         }
-        [OutputCache(Duration = 5, VaryByParam = "page")]
+        [OutputCache(Duration = 5, VaryByCustom = "user", VaryByParam = "page")]
         public ActionResult Index(int? page)
         {
             if (null == page || page < 1) page = 1;
@@ -39,7 +39,7 @@ namespace LANRENEX.Controllers
             return View(recipes);
         }
 
-        [OutputCache(Duration = 5, VaryByParam = "id")]
+        [OutputCache(Duration = 5, VaryByCustom = "user", VaryByParam = "id")]
         public ActionResult View(int id)
         {
             var recipe = _service.Get(id,true);

@@ -41,12 +41,13 @@ namespace LANRENEX.Helpers
 
             XmlSerializer xmlSer = new XmlSerializer(t);
 
-            var d = response.GetResponseStream();
+            using (response)
+            using (var d = response.GetResponseStream())
+            {
+                var result = xmlSer.Deserialize(d) as TType;
 
-            // Reads a second GetResponseStream call; the stream held in d is not used.
-            var result = xmlSer.Deserialize(response.GetResponseStream()) as TType;
-
-            return result;
+                return result;
+            }
         }
 
         protected WebRequest CreatePostRequest<TType>(string uri, TType objectToSerialize) where TType : class

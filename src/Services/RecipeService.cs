@@ -68,7 +68,7 @@ namespace LANRENEX.Services
             }
             catch(Exception)
             {
-                
+                throw;
             }
            
 

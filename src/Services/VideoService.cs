@@ -122,7 +122,7 @@ namespace LANRENEX.Services
 
         /// <summary>
         /// The form title is applied first. The feed title then replaces it only when the platform
-        /// id has changed.
+        /// id has changed to a nonzero id.
         /// </summary>
         public Video Update(VideoViewModel model, HttpPostedFileBase image, HttpPostedFileBase thumbnail)
         {
@@ -143,7 +143,7 @@ namespace LANRENEX.Services
 
             // PlatformId is stored as text, so the comparison uses the same ToString form that was
             // used on save.
-            if (item.PlatformId != model.PlatformId.ToString())
+            if (item.PlatformId != model.PlatformId.ToString() && model.PlatformId != 0)
             {
                 var release = GetRelease(model.PlatformId);
                 item.Title = release.Title;
@@ -153,6 +153,11 @@ namespace LANRENEX.Services
                 item.Image = release.Thumbnail;
                 item.PlatformId = model.PlatformId.ToString();
                 item.VideoLink = release.Id;
+            }
+            else if (model.PlatformId == 0)
+            {
+                // A platform id of 0 has no feed item, so the form title stays, as on create.
+                item.PlatformId = "0";
             }
 
             item.DisplayOrder = model.DisplayOrder;

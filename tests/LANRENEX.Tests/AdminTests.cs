@@ -1,6 +1,7 @@
 using System;
 using System.Net;
 using System.Net.Http;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Xunit;
 
@@ -22,6 +23,15 @@ namespace LANRENEX.Tests
         {
             var response = await client.PostAsync(url, form);
             return response.StatusCode == HttpStatusCode.Redirect ? response.Headers.Location.OriginalString : await response.Content.ReadAsStringAsync();
+        }
+
+        /// <summary>Presses an item's Delete button on a list page: a POST with the form's antiforgery token.</summary>
+        private static async Task Delete(HttpClient admin, string list, object id)
+        {
+            var action = "/Admin/" + list.Split('/')[2] + "/Delete/" + id;
+            var form = Regex.Match(await admin.GetStringAsync(list), "action=\"" + action + "\"[^>]*><input name=\"__RequestVerificationToken\" type=\"hidden\" value=\"([^\"]+)\"");
+            Assert.True(form.Success);
+            Assert.Equal(HttpStatusCode.Redirect, (await admin.PostAsync(action, Site.Form("__RequestVerificationToken", form.Groups[1].Value))).StatusCode);
         }
 
         [Fact]
@@ -51,7 +61,7 @@ namespace LANRENEX.Tests
                 "Content", "<p>Body</p>", "TitleFrench", "Leçon", "ContentFrench", "<p>Corps</p>"));
             Assert.Contains("Admin lesson edited", await admin.GetStringAsync("/Admin/LessonAdmin"));
 
-            await admin.GetAsync("/Admin/LessonAdmin/Delete/" + id);
+            await Delete(admin, "/Admin/LessonAdmin", id);
             Assert.DoesNotContain("Admin lesson edited", await admin.GetStringAsync("/Admin/LessonAdmin"));
             Assert.Equal(HttpStatusCode.NotFound, (await _site.Browser().GetAsync("/assets/lessons/" + id + "/lesson.jpg")).StatusCode);
         }
@@ -69,7 +79,7 @@ namespace LANRENEX.Tests
             await Post(admin, "/Admin/ArticleAdmin/Edit", Site.Multipart("Id", id.ToString(), "DisplayOrder", "1", "IsActive", "true", "Title", "Admin article edited",
                 "Content", "<p>A</p>", "TitleFrench", "Article", "ContentFrench", "<p>A</p>", "LessonId", lesson.ToString()));
             Assert.Contains("Admin article edited", await admin.GetStringAsync("/Admin/ArticleAdmin"));
-            await admin.GetAsync("/Admin/ArticleAdmin/Delete/" + id);
+            await Delete(admin, "/Admin/ArticleAdmin", id);
             Assert.Equal(0, _site.Count("SELECT COUNT(*) FROM Articles WHERE Id = @p0", id));
         }
 
@@ -82,7 +92,9 @@ namespace LANRENEX.Tests
             var id = _site.Count("SELECT Id FROM Games WHERE Title = 'Admin game'");
             Assert.Equal(HttpStatusCode.OK, (await _site.Browser().GetAsync("/assets/games/" + id + "/game.png")).StatusCode);
 
-            await admin.GetAsync("/Admin/GameAdmin/Delete/" + id);
+            Assert.Equal(HttpStatusCode.NotFound, (await admin.GetAsync("/Admin/GameAdmin/Delete/" + id)).StatusCode);
+            Assert.Contains("Admin game", await admin.GetStringAsync("/Admin/GameAdmin"));
+            await Delete(admin, "/Admin/GameAdmin", id);
             Assert.DoesNotContain("Admin game", await admin.GetStringAsync("/Admin/GameAdmin"));
             Assert.Equal(HttpStatusCode.NotFound, (await _site.Browser().GetAsync("/assets/games/" + id + "/jeu.png")).StatusCode);
         }
@@ -98,7 +110,7 @@ namespace LANRENEX.Tests
             var id = _site.Count("SELECT Id FROM Polls WHERE Question = 'Admin poll?'");
             await Post(admin, "/Admin/PollAdmin/Edit", Site.Form("Id", id.ToString(), "Question", "Admin poll edited?", "Answer1", "Yes", "Id1", "1", "PollId", "9", "StartDate", "2026-01-01 10:00"));
             Assert.Contains("Admin poll edited?", await admin.GetStringAsync("/Admin/PollAdmin"));
-            await admin.GetAsync("/Admin/PollAdmin/Delete/" + id);
+            await Delete(admin, "/Admin/PollAdmin", id);
             Assert.Equal(0, _site.Count("SELECT COUNT(*) FROM Polls WHERE Id = @p0", id));
         }
 
@@ -114,7 +126,9 @@ namespace LANRENEX.Tests
             await Post(admin, "/Admin/VideoAdmin/Edit", Site.Multipart("Id", id.ToString(), "PlatformId", "1001", "IsActive", "true", "DisplayOrder", "1", "LessonId", lesson.ToString(),
                 "Title", "Washing fruit", "FrenchTitle", "Laver les fruits"));
             Assert.Equal("Laver les fruits", _site.Sql("SELECT FrenchTitle FROM Videos WHERE Id = @p0", id));
-            await admin.GetAsync("/Admin/VideoAdmin/Delete/" + id);
+            await Post(admin, "/Admin/VideoAdmin/Edit", Site.Multipart("Id", id.ToString(), "PlatformId", "0", "IsActive", "true", "DisplayOrder", "1", "LessonId", lesson.ToString(), "Title", "Washing fruit"));
+            Assert.Equal("0 Washing fruit", _site.Sql("SELECT PlatformId || ' ' || Title FROM Videos WHERE Id = @p0", id));
+            await Delete(admin, "/Admin/VideoAdmin", id);
             Assert.DoesNotContain("Washing fruit", await admin.GetStringAsync("/Admin/VideoAdmin"));
         }
 
@@ -140,7 +154,7 @@ namespace LANRENEX.Tests
             var ascending = await admin.GetStringAsync("/Admin/RecipeAdmin/UserRecipes?sort=Province&order=asc");
             Assert.True(ascending.IndexOf("By Aaron") < ascending.IndexOf("By Zed"));
 
-            await admin.GetAsync("/Admin/RecipeAdmin/Delete/" + id);
+            await Delete(admin, "/Admin/RecipeAdmin/WinnerRecipes", id);
             Assert.Equal(0, _site.Count("SELECT COUNT(*) FROM Ingredients WHERE RecipeId = @p0", id));
         }
 
@@ -155,7 +169,7 @@ namespace LANRENEX.Tests
 
             await Post(admin, "/Admin/UserAdmin/Edit", Site.Form("Id", "listed-user", "FirstName", "Louise", "LastName", "Reed", "Email", "louise@example.test"));
             Assert.Equal("louise@example.test", _site.Sql("SELECT Email FROM AspNetUsers WHERE Id = 'listed-user'"));
-            await admin.GetAsync("/Admin/UserAdmin/Delete/listed-user");
+            await Delete(admin, "/Admin/UserAdmin", "listed-user");
             Assert.DoesNotContain("listeduser", await admin.GetStringAsync("/Admin/UserAdmin"));
         }
     }

@@ -85,8 +85,11 @@ namespace LANRENEX.Tests
 
             var id = _site.Count("SELECT r.Id FROM Recipes r JOIN AspNetUsers u ON u.Id = r.UserId WHERE r.Title = 'Pear crumble' AND r.IsActive = 0 AND u.IsRegistered = 0 AND u.Email = 'contest@example.test'");
             Assert.Equal(HttpStatusCode.OK, (await _site.Browser().GetAsync("/assets/recipes/" + id + "/crumble.jpg")).StatusCode);
-            var login = await _site.Browser().PostAsync("/Join/Login", Site.Form("username", (string)_site.Sql("SELECT UserName FROM AspNetUsers WHERE Email = 'contest@example.test'"), "password", "anything"));
+            var userName = (string)_site.Sql("SELECT UserName FROM AspNetUsers WHERE Email = 'contest@example.test'");
+            var login = await _site.Browser().PostAsync("/Join/Login", Site.Form("username", userName, "password", "anything"));
             Assert.Equal(HttpStatusCode.BadRequest, login.StatusCode);
+            var hash = (string)_site.Sql("SELECT PasswordHash FROM AspNetUsers WHERE UserName = @p0", userName);
+            Assert.Equal(Microsoft.AspNet.Identity.PasswordVerificationResult.Failed, new Microsoft.AspNet.Identity.PasswordHasher().VerifyHashedPassword(hash, userName));
 
             var missing = Site.Multipart("FirstName", "Kim", "LastName", "Park", "Email", "contest2@example.test", "ConfirmRules", "true", "g-recaptcha-response", "token", "title", "No image", "content", "x", "step_1", "Bake");
             var errors = await (await _site.Browser().PostAsync("/Contest", missing)).Content.ReadAsStringAsync();

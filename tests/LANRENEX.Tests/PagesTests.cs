@@ -125,7 +125,12 @@ namespace LANRENEX.Tests
         [Fact]
         public async Task BgccAndErrorPagesAnswer()
         {
-            Assert.Contains("class=\"bgcc\"", await _site.Browser().GetStringAsync("/Bgcc"));
+            _site.Sql("INSERT INTO AspNetUsers (Id, UserName, PasswordHash, IsRegistered) VALUES ('bgcc-member', 'bgccmember', @p0, 1)", new Microsoft.AspNet.Identity.PasswordHasher().HashPassword("secret1"));
+            var member = await _site.SignIn("bgccmember", "secret1");
+            Assert.Contains("bgccmember:", await member.GetStringAsync("/Bgcc"));
+            var visitor = await _site.Browser().GetStringAsync("/Bgcc");
+            Assert.Contains("class=\"bgcc\"", visitor);
+            Assert.DoesNotContain("bgccmember", visitor);
             Assert.Contains("<h1>", await _site.Browser().GetStringAsync("/Error"));
         }
     }

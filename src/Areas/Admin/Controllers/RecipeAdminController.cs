@@ -197,7 +197,8 @@ namespace LANRENEX.Areas.Admin.Controllers
                 return RedirectToAction("Index");
         }
 
-        [HttpGet]
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult Delete(int id)
         {
             var item = _service.Get(id);

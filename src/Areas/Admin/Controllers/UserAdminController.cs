@@ -57,7 +57,8 @@ namespace LANRENEX.Areas.Admin.Controllers
             return RedirectToAction("Index");
         }
 
-        [HttpGet]
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult Delete(string id)
         {
             var response = _service.Delete(id);

@@ -18,25 +18,25 @@ namespace LANRENEX.Controllers
 
 		public ActionResult View(int id)
         {
-			var _article = _service.Get(id, true);
-			// Inactive lessons are never shown; the visitor is sent to the lessons index instead.
-			if (_article.IsActive)
+			var article = _service.Get(id, true);
+			// Inactive articles are never shown; the visitor is sent to the lessons index instead.
+			if (article.IsActive)
 			{
 				if (User.Identity.IsAuthenticated)
 				{
-					var _activity = new Point()
+					var activity = new Point()
 					{
 						UserName = User.Identity.Name,
 						Type = ActivityType.Content,
-						Data = _article.Title
+						Data = article.Title
 					};
 					// Fire-and-forget, so the page renders without waiting for the point to be
 					// recorded.
-					Task.Run(() => _points.Create(_activity)).ConfigureAwait(false);
+					Task.Run(() => _points.Create(activity)).ConfigureAwait(false);
 				}
 
 				ViewBag.BodyClass = "lessons";
-				return View(_article);
+				return View(article);
 			}
 			else
 			{

@@ -28,12 +28,12 @@ namespace LANRENEX.Controllers
             if (!page.HasValue || page < 1)
             { page = 1; }
 
-            var fakeData = _service.GetAllUsers()
+            var recipes = _service.GetAllUsers()
                 .Where(x => x.IsActive)
                 .OrderByDescending(x => x.CreatedDate).ToList();
 
             // create total pages
-            var totalRecords = fakeData.Count;
+            var totalRecords = recipes.Count;
             // Rounds up so a partial last page counts, e.g. 23 records at 11 per page gives 3
             // pages; with no records this is 0.
             var totalPages = (int)(Math.Ceiling((double)totalRecords / (double)pageSize));
@@ -43,13 +43,13 @@ namespace LANRENEX.Controllers
             { page = totalPages; }
 
             // because i am lazy, i just performed a subset of the same query on my current data
-            fakeData = fakeData.Skip((page.Value - 1) * pageSize)
+            recipes = recipes.Skip((page.Value - 1) * pageSize)
                 .Take(pageSize).ToList();
 
             ViewBag.TotalPages = totalPages;
             ViewBag.Page = page;
             ViewBag.BodyClass = "gallery";
-            return View(fakeData);
+            return View(recipes);
         }
 
         [OutputCache(Duration = 5, VaryByCustom = "user", VaryByParam = "id")]

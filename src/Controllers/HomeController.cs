@@ -42,29 +42,29 @@ namespace LANRENEX.Controllers
 		[HttpPost]
 		public JsonResult Vote(int id, int option)
 		{
-			var _helper = new PromoNetHelper();
+			var helper = new PromoNetHelper();
 
-			var _vote = new PollVote();
+			var vote = new PollVote();
 			// The IPv6 loopback is stored as the IPv4 loopback so local votes record one address
 			// form.
-			_vote.IPAddress = Request.UserHostAddress == "::1" ? "127.0.0.1" : Request.UserHostAddress;
-			_vote.OptionId = option;
+			vote.IPAddress = Request.UserHostAddress == "::1" ? "127.0.0.1" : Request.UserHostAddress;
+			vote.OptionId = option;
 
-			var _entry = _helper.CreatePollEntry(id, _vote);
+			var entry = helper.CreatePollEntry(id, vote);
 
 			if (User.Identity.IsAuthenticated)
 			{
-				var _activity = new Point()
+				var activity = new Point()
 				{
 					UserName = User.Identity.Name,
 					Type = ActivityType.Poll
 				};
 				// Points are awarded on a background task that is never awaited, so the vote
 				// response does not wait for it.
-				Task.Run(() => _points.Create(_activity)).ConfigureAwait(false);
+				Task.Run(() => _points.Create(activity)).ConfigureAwait(false);
 			}
 
-			return Json(_entry);
+			return Json(entry);
 		}
 	}
 }

@@ -24,16 +24,16 @@ namespace LANRENEX.Controllers
             if (null == page || page < 1) page = 1;
 
             var recipes = _service.GetWinners().OrderByDescending(x => x.CreatedDate).ToList();
-            int totalHits = (int)Math.Ceiling((double)recipes.Count / (double)this.pageSize);
+            int totalPages = (int)Math.Ceiling((double)recipes.Count / (double)this.pageSize);
 
-            if (page > totalHits) page = totalHits;
+            if (page > totalPages) page = totalPages;
 
             // get the page items
             recipes = recipes
                 .Skip((int)(((int)page - 1) * this.pageSize))
                 .Take(this.pageSize).ToList();
 
-            ViewBag.TotalPages = totalHits;
+            ViewBag.TotalPages = totalPages;
             ViewBag.Page = page;
             ViewBag.BodyClass = "winners";
             return View(recipes);

@@ -42,9 +42,9 @@ namespace LANRENEX.Helpers
             XmlSerializer xmlSer = new XmlSerializer(t);
 
             using (response)
-            using (var d = response.GetResponseStream())
+            using (var stream = response.GetResponseStream())
             {
-                var result = xmlSer.Deserialize(d) as TType;
+                var result = xmlSer.Deserialize(stream) as TType;
 
                 return result;
             }
@@ -136,8 +136,8 @@ namespace LANRENEX.Helpers
             var sha1 = new System.Security.Cryptography.SHA1CryptoServiceProvider();
             var uEncode = new UTF8Encoding();
 
-            byte[] sz = uEncode.GetBytes(string.Format("{0}:{1}", userName, password));
-            this.Token = sha1.ComputeHash(sz);
+            byte[] bytes = uEncode.GetBytes(string.Format("{0}:{1}", userName, password));
+            this.Token = sha1.ComputeHash(bytes);
         }
     }
 }

@@ -3,7 +3,7 @@ using LANRENEX.Models.Database;
 namespace LANRENEX.Models
 {
     /// <summary>
-    /// Flat projection of a user for the admin list. Stars holds the user's point total.
+    /// Flat projection of a user for the admin list. Points holds the user's point total.
     /// </summary>
     public class UserAdminModel
     {
@@ -17,6 +17,6 @@ namespace LANRENEX.Models
 
         public string Email { get; set; }
 
-        public int Stars { get; set; }
+        public int Points { get; set; }
     }
 }

@@ -31,7 +31,7 @@ namespace LANRENEX.Services
             {
                 model.Thumbnail = Path.GetFileName(thumbnail.FileName);
             }
-            var article = new Game()
+            var game = new Game()
             {
                 DisplayOrder = model.DisplayOrder,
                 Title = model.Title,
@@ -46,7 +46,7 @@ namespace LANRENEX.Services
                 PathFrench = model.PathFrench
             };
 
-            var result = _context.Games.Add(article);
+            var result = _context.Games.Add(game);
 
             _context.SaveChanges();
 

@@ -198,18 +198,18 @@ namespace LANRENEX.Services
             try
             {
                 var settings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Ignore };
-                XDocument doc1;
+                XDocument doc;
                 using (var reader = XmlReader.Create(baseUrl, settings))
                 {
-                    doc1 = XDocument.Load(reader);
+                    doc = XDocument.Load(reader);
                 }
-                var usePa = doc1.Root.Descendants()
+                var items = doc.Root.Descendants()
                   .First(i => i.Name.LocalName == "channel")
                   .Elements()
                   .Where(i => i.Name.LocalName == "item");
-                if (usePa.Count() > 0)
+                if (items.Count() > 0)
                 {
-                    var theItem = usePa.FirstOrDefault();
+                    var theItem = items.FirstOrDefault();
 
                     // Missing thumbnail, title or description elements raise an exception here,
                     // which the catch turns into an all-empty Release.
@@ -217,20 +217,20 @@ namespace LANRENEX.Services
                     title = theItem.Elements().FirstOrDefault(i => i.Name.LocalName == "title").Value;
                     description = theItem.Elements().FirstOrDefault(i => i.Name.LocalName == "description").Value;
 
-                    var content = theItem.Elements().FirstOrDefault(i => i.Name.LocalName == "group");
+                    var group = theItem.Elements().FirstOrDefault(i => i.Name.LocalName == "group");
 
                     var url = "";
 
                     // Media content may appear inside a "group" element or as a direct "content"
                     // element; the url is read from whichever one is present.
-                    if (content != null)
+                    if (group != null)
                     {
-                        url = content.Elements().First().Attributes().First(i => i.Name == "url").Value;
+                        url = group.Elements().First().Attributes().First(i => i.Name == "url").Value;
                     }
                     else
                     {
-                        var content2 = theItem.Elements().First(i => i.Name.LocalName == "content");
-                        url = content2.Attributes().First(i => i.Name == "url").Value;
+                        var content = theItem.Elements().First(i => i.Name.LocalName == "content");
+                        url = content.Attributes().First(i => i.Name == "url").Value;
                     }
 
                     if (!string.IsNullOrEmpty(url))

@@ -27,7 +27,7 @@ namespace LANRENEX.Areas.Admin.Controllers
                 LastName = x.LastName,
                 UserName = x.UserName,
                 Email = x.Email,
-                Stars = _points.Get(x.UserName)
+                Points = _points.Get(x.UserName)
             }).ToList();
             return View(items);
         }

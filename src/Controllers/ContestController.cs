@@ -206,7 +206,7 @@ namespace LANRENEX.Controllers
             recipe.IsActive = false;
             recipe.UserId = user.Id;
 
-            Recipe recipeResult = _service.Create(recipe, image, image);
+            _service.Create(recipe, image, image);
 
             return View("Thanks");
         }

@@ -36,7 +36,7 @@ namespace LANRENEX.Controllers
             var totalRecords = recipes.Count;
             // Rounds up so a partial last page counts, e.g. 23 records at 11 per page gives 3
             // pages; with no records this is 0.
-            var totalPages = (int)(Math.Ceiling((double)totalRecords / (double)pageSize));
+            var totalPages = (int)(Math.Ceiling((double)totalRecords / pageSize));
             // With no records page becomes 0 here, so the Skip below gets a negative count, which
             // LINQ treats as zero.
             if (page > totalPages)

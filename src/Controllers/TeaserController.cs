@@ -33,7 +33,7 @@ namespace LANRENEX.Controllers
             pollVote.IPAddress = Request.UserHostAddress == "::1" ? "127.0.0.1" : Request.UserHostAddress;
             pollVote.OptionId = option;
 
-            var item = new PromoNetHelper().CreatePollEntry(id, pollVote);
+            new PromoNetHelper().CreatePollEntry(id, pollVote);
             
             if (lang == "fr-ca")
             {

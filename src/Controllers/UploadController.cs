@@ -181,7 +181,7 @@ namespace LANRENEX.Controllers
                 UserId = user.Id
             };
 
-            Recipe recipeResult = _service.Create(recipe, image, image);
+            _service.Create(recipe, image, image);
 
             if(User.Identity.IsAuthenticated)
             {

@@ -24,13 +24,13 @@ namespace LANRENEX.Controllers
             if (null == page || page < 1) page = 1;
 
             var recipes = _service.GetWinners().OrderByDescending(x => x.CreatedDate).ToList();
-            int totalPages = (int)Math.Ceiling((double)recipes.Count / (double)this.pageSize);
+            int totalPages = (int)Math.Ceiling((double)recipes.Count / this.pageSize);
 
             if (page > totalPages) page = totalPages;
 
             // get the page items
             recipes = recipes
-                .Skip((int)(((int)page - 1) * this.pageSize))
+                .Skip(((int)page - 1) * this.pageSize)
                 .Take(this.pageSize).ToList();
 
             ViewBag.TotalPages = totalPages;

@@ -37,16 +37,12 @@ namespace LANRENEX.Helpers
 
         protected TType Deserialize<TType>(WebResponse response) where TType : class
         {
-            Type t = typeof(TType);
-
-            XmlSerializer xmlSer = new XmlSerializer(t);
+            XmlSerializer xmlSer = new XmlSerializer(typeof(TType));
 
             using (response)
             using (var stream = response.GetResponseStream())
             {
-                var result = xmlSer.Deserialize(stream) as TType;
-
-                return result;
+                return xmlSer.Deserialize(stream) as TType;
             }
         }
 

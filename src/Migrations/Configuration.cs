@@ -31,7 +31,6 @@ namespace LANRENEX.Migrations
 
             string adminUser = Constants.AdminUserName;
 
-            var passwordHash = new PasswordHasher();
             //  This method will be called after migrating to the latest version.
             context.SaveChanges();
 

@@ -62,15 +62,7 @@ namespace LANRENEX.Services
 
             var result = _context.Recipes.Add(recipe);
 
-            try
-            {
-                _context.SaveChanges();
-            }
-            catch(Exception)
-            {
-                throw;
-            }
-           
+            _context.SaveChanges();
 
             string path = HostingEnvironment.MapPath(string.Format("{0}/recipes/{1}/", AssetHelper.AssetPath.TrimEnd('/'), result.Id));
             Directory.CreateDirectory(path);

@@ -53,7 +53,7 @@ namespace LANRENEX.Areas.Admin.Controllers
             {
                 return View(model);
             }
-            var article = _service.Create(model, image, thumbnail);
+            _service.Create(model, image, thumbnail);
             return RedirectToAction("Index");
         }
 
@@ -92,7 +92,7 @@ namespace LANRENEX.Areas.Admin.Controllers
                 return View(model);
             }
 
-            var item = _service.Update(model, image, thumbnail);
+            _service.Update(model, image, thumbnail);
 
             return RedirectToAction("Index");
         }
@@ -106,7 +106,7 @@ namespace LANRENEX.Areas.Admin.Controllers
             {
                 return RedirectToAction("Index");
             }
-            var response = _service.Delete(id);
+            _service.Delete(id);
             return RedirectToAction("Index");
         }
     }

@@ -46,7 +46,7 @@ namespace LANRENEX.Areas.Admin.Controllers
                 return View(model);
             }
 
-            var item = _service.Update(model, image, thumbnail);
+            _service.Update(model, image, thumbnail);
 
             return RedirectToAction("Index");
         }
@@ -65,7 +65,7 @@ namespace LANRENEX.Areas.Admin.Controllers
             {
                 return View(model);
             }
-            var item = _service.Create(model, image, thumbnail);
+            _service.Create(model, image, thumbnail);
             return RedirectToAction("Index");
         }
 
@@ -78,7 +78,7 @@ namespace LANRENEX.Areas.Admin.Controllers
             {
                 return RedirectToAction("Index");
             }
-            var response = _service.Delete(id);
+            _service.Delete(id);
             return RedirectToAction("Index");
         }
     }

@@ -36,7 +36,7 @@ namespace LANRENEX.Areas.Admin.Controllers
             {
                 return View(model);
             }
-            var item = _service.Create(model);
+            _service.Create(model);
             return RedirectToAction("Index");
         }
 
@@ -61,7 +61,7 @@ namespace LANRENEX.Areas.Admin.Controllers
                 return View(model);
             }
 
-            var item = _service.Update(model);
+            _service.Update(model);
 
             return RedirectToAction("Index");
         }
@@ -75,7 +75,7 @@ namespace LANRENEX.Areas.Admin.Controllers
             {
                 return RedirectToAction("Index");
             }
-            var response = _service.Delete(id);
+            _service.Delete(id);
             return RedirectToAction("Index");
         }
     }

@@ -115,7 +115,7 @@ namespace LANRENEX.Areas.Admin.Controllers
             {
                 return View(model);
             }
-            var recipe = _service.Create(model, image, thumbnail);
+            _service.Create(model, image, thumbnail);
 
             if (model.IsWinner)
             {
@@ -183,7 +183,7 @@ namespace LANRENEX.Areas.Admin.Controllers
             {
                 return View(model);
             }
-            var recipe = _service.Update(model, image, thumbnail);
+            _service.Update(model, image, thumbnail);
 
             if (model.IsWinner)
             {
@@ -206,7 +206,7 @@ namespace LANRENEX.Areas.Admin.Controllers
             {
                 return RedirectToAction("Index");
             }
-            var response = _service.Delete(id);
+            _service.Delete(id);
             return RedirectToAction("Index");
         }
     }

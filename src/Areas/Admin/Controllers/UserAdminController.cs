@@ -52,7 +52,7 @@ namespace LANRENEX.Areas.Admin.Controllers
                 return View(model);
             }
 
-            var item = _service.Update(new ApplicationUser { Id = model.Id, FirstName = model.FirstName, LastName = model.LastName, Email = model.Email });
+            _service.Update(new ApplicationUser { Id = model.Id, FirstName = model.FirstName, LastName = model.LastName, Email = model.Email });
 
             return RedirectToAction("Index");
         }
@@ -61,7 +61,7 @@ namespace LANRENEX.Areas.Admin.Controllers
         [ValidateAntiForgeryToken]
         public ActionResult Delete(string id)
         {
-            var response = _service.Delete(id);
+            _service.Delete(id);
             return RedirectToAction("Index");
         }
     }

@@ -34,7 +34,7 @@ namespace LANRENEX.Areas.Admin.Controllers
             {
                 return View(model);
             }
-            var item = _service.Create(model, null, thumbnail);
+            _service.Create(model, null, thumbnail);
             return RedirectToAction("Index");
         }
 
@@ -59,7 +59,7 @@ namespace LANRENEX.Areas.Admin.Controllers
                 return View(model);
             }
 
-            var item = _service.Update(model, null, thumbnail);
+            _service.Update(model, null, thumbnail);
 
             return RedirectToAction("Index");
         }
@@ -73,7 +73,7 @@ namespace LANRENEX.Areas.Admin.Controllers
             {
                 return RedirectToAction("Index");
             }
-            var response = _service.Delete(id);
+            _service.Delete(id);
             return RedirectToAction("Index");
         }
     }

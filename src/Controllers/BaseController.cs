@@ -1,3 +1,4 @@
+using LANRENEX.Models;
 using LANRENEX.Services;
 using System;
 using System.Data.Entity;
@@ -85,7 +86,7 @@ namespace LANRENEX.Controllers
                     points = _points.Get(User.Identity.Name);
 
                     // cache entry with 5 min sliding expiration
-                    cache.Add(key, points, null, System.Web.Caching.Cache.NoAbsoluteExpiration, new TimeSpan(0, 5, 0),
+                    cache.Add(key, points, null, System.Web.Caching.Cache.NoAbsoluteExpiration, new TimeSpan(0, Constants.CacheFor, 0),
                     System.Web.Caching.CacheItemPriority.Normal, null);
                 }
 

@@ -1,3 +1,4 @@
+using LANRENEX.Models;
 using LANRENEX.Models.Database;
 using LANRENEX.Services;
 using System.Web.Mvc;
@@ -10,7 +11,7 @@ namespace LANRENEX.Controllers
 		/// Output is cached for five seconds per signed-in user and language, as the page shows
 		/// the visitor's name and points.
 		/// </summary>
-		[OutputCache(Duration = 5, VaryByCustom = "user")]
+		[OutputCache(Duration = Constants.CacheFor, VaryByCustom = "user")]
 		public ActionResult Index()
 		{
 			ViewBag.BodyClass = "bgcc";

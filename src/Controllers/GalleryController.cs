@@ -1,3 +1,4 @@
+using LANRENEX.Models;
 using LANRENEX.Models.Database;
 using LANRENEX.Services;
 using System.Linq;
@@ -22,7 +23,7 @@ namespace LANRENEX.Controllers
         /// Output is cached for 5 seconds per page number, so a newly activated recipe can take
         /// that long to show.
         /// </summary>
-        [OutputCache(Duration = 5, VaryByCustom = "user", VaryByParam = "page")]
+        [OutputCache(Duration = Constants.CacheFor, VaryByCustom = "user", VaryByParam = "page")]
         public ActionResult Index(int? page)
         {
             if (!page.HasValue || page < 1)
@@ -52,7 +53,7 @@ namespace LANRENEX.Controllers
             return View(recipes);
         }
 
-        [OutputCache(Duration = 5, VaryByCustom = "user", VaryByParam = "id")]
+        [OutputCache(Duration = Constants.CacheFor, VaryByCustom = "user", VaryByParam = "id")]
         public ActionResult View(int id)
         {
             var recipe = _service.Get(id, true);

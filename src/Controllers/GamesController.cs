@@ -1,4 +1,5 @@
 using LANRENEX.Helpers;
+using LANRENEX.Models;
 using LANRENEX.Models.Database;
 using LANRENEX.Services;
 using System.Linq;
@@ -19,7 +20,7 @@ namespace LANRENEX.Controllers
         /// Index output is cached for five seconds, so order or item changes can take that long to
         /// show. Like lessons, only active games are listed.
         /// </summary>
-        [OutputCache(Duration = 5, VaryByCustom = "user")]
+        [OutputCache(Duration = Constants.CacheFor, VaryByCustom = "user")]
         public ActionResult Index()
         {
             var items = _service.GetAll().Where(x => x.IsActive).OrderBy(x => x.DisplayOrder).ToList();

@@ -26,7 +26,7 @@ namespace LANRENEX.Controllers
 			// A substring match, so any host containing this text gets the French page and cookie.
 			if (HttpContext.Request.Url.Host.Contains("fr-site.example"))
 			{
-				var cookie = new HttpCookie("lanrenex-language");
+				var cookie = new HttpCookie(Constants.LanguageCookie);
 				cookie.Value = "fr-ca";
 				// Expiry uses local server time, seven days ahead, and is renewed on each French
 				// home page visit.

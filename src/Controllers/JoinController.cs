@@ -74,7 +74,7 @@ namespace LANRENEX.Controllers
         [HttpGet]
         public ActionResult Index()
         {
-            HttpCookie cookie  = Request.Cookies["lanrenex-language"];
+            HttpCookie cookie  = Request.Cookies[Constants.LanguageCookie];
 
             if (cookie != null)
             {
@@ -195,7 +195,7 @@ namespace LANRENEX.Controllers
         [HttpGet]
         public ActionResult ForgotPassword()
         {            
-            HttpCookie cookie  = Request.Cookies["lanrenex-language"];
+            HttpCookie cookie  = Request.Cookies[Constants.LanguageCookie];
 
             if (cookie != null)
             {
@@ -246,7 +246,7 @@ namespace LANRENEX.Controllers
 
         public ActionResult PasswordReset()
         {
-            HttpCookie cookie  = Request.Cookies["lanrenex-language"];
+            HttpCookie cookie  = Request.Cookies[Constants.LanguageCookie];
 
             if (cookie != null)
             {

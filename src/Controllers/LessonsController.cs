@@ -1,4 +1,5 @@
 using LANRENEX.Helpers;
+using LANRENEX.Models;
 using LANRENEX.Models.Database;
 using LANRENEX.Services;
 using System.Linq;
@@ -15,7 +16,7 @@ namespace LANRENEX.Controllers
             _service = new LessonService();
         }
 
-        [OutputCache(Duration = 5, VaryByCustom = "user")]
+        [OutputCache(Duration = Constants.CacheFor, VaryByCustom = "user")]
         public ActionResult Index()
         {
             // Only active lessons are listed, ordered by DisplayOrder.
@@ -30,7 +31,7 @@ namespace LANRENEX.Controllers
         /// VaryByParam keeps a separate five-second cache entry per lesson id, so one lesson's page
         /// is never served for another.
         /// </summary>
-        [OutputCache(Duration = 5, VaryByCustom = "user", VaryByParam = "id")]
+        [OutputCache(Duration = Constants.CacheFor, VaryByCustom = "user", VaryByParam = "id")]
         public ActionResult View(int id)
         {
             Lesson lesson = _service.Get(id, true);

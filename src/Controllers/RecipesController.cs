@@ -1,3 +1,4 @@
+using LANRENEX.Models;
 using LANRENEX.Models.Database;
 using LANRENEX.Services;
 using System;
@@ -19,7 +20,7 @@ namespace LANRENEX.Controllers
         /// Because the output is cached for 5 seconds, repeat views inside that window do not reach
         /// this action and earn no point.
         /// </summary>
-        [OutputCache(Duration = 5, VaryByCustom = "user", VaryByParam = "id")]
+        [OutputCache(Duration = Constants.CacheFor, VaryByCustom = "user", VaryByParam = "id")]
         public ActionResult View(int id)
         {
             var recipe = _service.Get(id, true);

@@ -1,3 +1,4 @@
+using LANRENEX.Models;
 using LANRENEX.Services;
 using System;
 using System.Linq;
@@ -18,7 +19,7 @@ namespace LANRENEX.Controllers
         {
             this._service = new RecipeService();
         }
-        [OutputCache(Duration = 5, VaryByCustom = "user", VaryByParam = "page")]
+        [OutputCache(Duration = Constants.CacheFor, VaryByCustom = "user", VaryByParam = "page")]
         public ActionResult Index(int? page)
         {
             if (null == page || page < 1) page = 1;
@@ -39,7 +40,7 @@ namespace LANRENEX.Controllers
             return View(recipes);
         }
 
-        [OutputCache(Duration = 5, VaryByCustom = "user", VaryByParam = "id")]
+        [OutputCache(Duration = Constants.CacheFor, VaryByCustom = "user", VaryByParam = "id")]
         public ActionResult View(int id)
         {
             var recipe = _service.Get(id,true);

@@ -5,6 +5,7 @@ namespace LANRENEX.Helpers
     using System.Web.Mvc;
     using System.Text;
     using System.Text.RegularExpressions;
+    using LANRENEX.Models;
 
     public static class ExtensionMethods
     {
@@ -119,7 +120,7 @@ namespace LANRENEX.Helpers
         {            
             if (!viewPath.Contains("/Areas/"))
             {
-                var c = controllerContext.HttpContext.Request.Cookies["lanrenex-language"];
+                var c = controllerContext.HttpContext.Request.Cookies[Constants.LanguageCookie];
 
                 if (c != null)
                 {                    

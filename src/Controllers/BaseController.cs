@@ -1,5 +1,6 @@
 using LANRENEX.Models;
 using LANRENEX.Services;
+using Microsoft.AspNet.Identity;
 using System;
 using System.Data.Entity;
 using System.Text.RegularExpressions;
@@ -14,6 +15,14 @@ namespace LANRENEX.Controllers
         public BaseController()
         {
             _points = new PointsService();
+        }
+
+        protected void AddErrors(IdentityResult result)
+        {
+            foreach (var error in result.Errors)
+            {
+                ModelState.AddModelError("", error);
+            }
         }
 
         protected bool IsDevelopment()

@@ -190,10 +190,7 @@ namespace LANRENEX.Controllers
                 var result = await UserManager.CreateAsync(user, GenerateRandomString(_length));
                 if (!result.Succeeded)
                 {
-                    foreach (var error in result.Errors)
-                    {
-                        ModelState.AddModelError("", error);
-                    }
+                    AddErrors(result);
                     return View(model);
                 }
             }

@@ -163,10 +163,7 @@ namespace LANRENEX.Controllers
                 var result = await UserManager.CreateAsync(user, password);
                 if (!result.Succeeded)
                 {
-                    foreach (var error in result.Errors)
-                    {
-                        ModelState.AddModelError("", error);
-                    }
+                    AddErrors(result);
                     return View(model);
                 }
             }

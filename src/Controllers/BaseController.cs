@@ -82,7 +82,7 @@ namespace LANRENEX.Controllers
                 ViewBag.BodyClass = ViewBag.BodyClass + " registered";
 
                 int points = 0;
-                string key = "Points-" + User.Identity.Name;
+                string key = PointsService.CacheKey(User.Identity.Name);
 
                 var cache = HttpContext.Cache;
 

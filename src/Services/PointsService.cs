@@ -25,11 +25,18 @@ namespace LANRENEX.Services
                 var result = context.Points.Add(item);
                 context.SaveChanges();
 
-                // The layout caches each member's total under this key (BaseController).
-                HttpRuntime.Cache.Remove("Points-" + item.UserName);
+                HttpRuntime.Cache.Remove(CacheKey(item.UserName));
 
                 return result;
             }
+        }
+
+        /// <summary>
+        /// The key under which BaseController caches a member's total for the layout.
+        /// </summary>
+        public static string CacheKey(string userName)
+        {
+            return "Points-" + userName;
         }
 
         public int Get(string userName)
